@@ -143,7 +143,7 @@ namespace Suikoden2SaveEditor
 
                         Panel p = new Panel();
                         // The icon sits 2 px to the right of its button.
-                        p.Location = new Point(b.Width+2, count * 32 + 4);
+                        p.Location = new Point(b.Right+2, count * 32 + 4);
                         p.Width = 32;
                         p.Height = 32;
                         p.BackgroundImage = PSX.MemCard.GetBlockIcon(buffer, current[i]);
