@@ -103,7 +103,7 @@ namespace Suikoden2SaveEditor
                     if (buffer[offset + 8] != 255 && buffer[offset] == 0x51 && buffer[offset + 5] == 0x40)
                     {
                         unfreed[i] = true;
-                        offsetsFirst[i] = (int)(8192 * (buffer[offset + 8] + 1));
+                        offsetsFirst[i] = 8192 * (buffer[offset + 8] + 1);
                     }
                     System.GC.Collect();
                     System.GC.WaitForPendingFinalizers();
